@@ -1,4 +1,4 @@
-using Galvivel.Common.Models.IM;
+using TImSdk;
 using Galvivel.Common.Utils;
 using System;
 using System.Runtime.InteropServices;

@@ -2,12 +2,8 @@ using HtmlAgilityPack;
 using Galvivel.Common.Models;
 using Galvivel.Common.Models.Login;
 using Galvivel.Common.Utils;
-using Galvivel.Service.SM_CALL;
-using Galvivel.Service.SM_PHONECALL;
-using Galvivel.Service.SM_SMS;
 using NLog;
 using System;
-using System.Data.SqlClient;
 namespace Galvivel.Service
 {
     /// <summary>
