@@ -34,9 +34,9 @@ namespace TImSdk
         /// </summary>
         public static byte[] ToUTF8Bytes(this string unicodeString)
         {
-            // Throws on null input.
+            // Throws on null input. The bytes end in a zero, since the native library reads them as a C string.
             UTF8Encoding utf8 = new UTF8Encoding();
-            return utf8.GetBytes(unicodeString);
+            return utf8.GetBytes(unicodeString + "\0");
         }
     }
 }

@@ -1069,9 +1069,9 @@ namespace Galvivel.TIMSdk
             {
                 return "";
             }
-            byte[] buffer = new byte[size - 1];
+            byte[] buffer = new byte[size];
 
-            Marshal.Copy(pNativeData, buffer, 0, size - 1);
+            Marshal.Copy(pNativeData, buffer, 0, size);
             return System.Text.Encoding.UTF8.GetString(buffer);
         }
 
