@@ -65,10 +65,20 @@ namespace Galvivel.Service
                                    + "password text,"
                                    + "  PRIMARY KEY (userName));";
 
+                //IM签名表
+                string tblUserSig = "CREATE TABLE IF NOT EXISTS im_userSig("
+                                  + "id text not null,"
+                                  + "userId text,"
+                                  + "userSig text,"
+                                  + "createTime integer,"
+                                  + "userSigExpire integer,"
+                                  + "  PRIMARY KEY (id));";
+
                 List<string> sqls = new List<string>
                 {
                     tblAppVersion,
-                    tblUserInfo
+                    tblUserInfo,
+                    tblUserSig
                 };
 
                 SQLiteCommand cmd = new SQLiteCommand(conn);
@@ -109,6 +119,7 @@ namespace Galvivel.Service
                     List<string> sqls = new List<string>();
                     sqls.Add("DROP TABLE IF EXISTS appversion;");
                     sqls.Add("DROP TABLE IF EXISTS userinfo;");
+                    sqls.Add("DROP TABLE IF EXISTS im_userSig;");
 
                     foreach (string temp in sqls)
                     {
@@ -241,6 +252,18 @@ namespace Galvivel.Service
         /// <returns></returns>
         public UserSigViewModel QueryUserSig()
         {
+            try
+            {
+                using (SQLiteConnection conn = GetSqliteConnection(true))
+                {
+                    string sql = "select * from im_userSig order by createTime desc, rowid desc limit 1";
+                    return conn.QueryFirstOrDefault<UserSigViewModel>(sql);
+                }
+            }
+            catch (Exception e)
+            {
+                logger.Error(e.Message);
+            }
             return null;
         }
 
@@ -255,7 +278,7 @@ namespace Galvivel.Service
             {
                 using (var tran = conn.BeginTransaction())
                 {
-                    string sql = @"im_userSig(id,userId,userSig,createTime,userSigExpire)values(@id,@userId,@userSig,@createTime,@userSigExpire)";
+                    string sql = @"replace into im_userSig(id,userId,userSig,createTime,userSigExpire)values(@id,@userId,@userSig,@createTime,@userSigExpire)";
                     conn.Execute(sql, model, tran);
                     tran.Commit();
                 }

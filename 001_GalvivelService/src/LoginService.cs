@@ -23,12 +23,12 @@ namespace Galvivel.Service
         private string _clientId;
         private ILogger _logger= LogManager.GetCurrentClassLogger();
 
-        private string wechat_qrcode_url =
+        private string wechat_qrcode_url = GlobalVariable.GetConfigs().WechatQrCodeUrl ??
             "https://open.weixin.qq.com/connect/qrconnect?appid=YOUR_WECHAT_APPID&scope=snsapi_login&redirect_uri=https%3A%2F%2Fportal.example%2F%23%2FwxRootBoot&response_type=code&scope=snsapi_login&state=200#wechat_redirect";
-        private string wechat_login_check_url = "https://lp.open.weixin.qq.com/connect/l/qrconnect?uuid={0}&_={1}230";
+        private string wechat_login_check_url = GlobalVariable.GetConfigs().WechatLoginCheckUrl ?? "https://lp.open.weixin.qq.com/connect/l/qrconnect?uuid={0}&_={1}230";
 
-        private string wxwork_qrcode_url = "https://open.work.weixin.qq.com/wwopen/sso/qrConnect?appid=YOUR_WXWORK_APPID&agentid=YOUR_WXWORK_AGENTID&redirect_uri=https%3A%2F%2Fportal.example%2F%23%2FwxRootBoot";
-        private string wxwork_login_check_url = "https://open.work.weixin.qq.com/wwopen/sso/l/qrConnect?key={0}&redirect_uri=https%3A%2F%2Fportal.example%2F%23%2FwxRootBoot&appid=YOUR_WXWORK_APPID&_={1}";
+        private string wxwork_qrcode_url = GlobalVariable.GetConfigs().WxworkQrCodeUrl ?? "https://open.work.weixin.qq.com/wwopen/sso/qrConnect?appid=YOUR_WXWORK_APPID&agentid=YOUR_WXWORK_AGENTID&redirect_uri=https%3A%2F%2Fportal.example%2F%23%2FwxRootBoot";
+        private string wxwork_login_check_url = GlobalVariable.GetConfigs().WxworkLoginCheckUrl ?? "https://open.work.weixin.qq.com/wwopen/sso/l/qrConnect?key={0}&redirect_uri=https%3A%2F%2Fportal.example%2F%23%2FwxRootBoot&appid=YOUR_WXWORK_APPID&_={1}";
         public LoginService(string clientId)
         {
             _clientId = clientId;
@@ -362,7 +362,12 @@ namespace Galvivel.Service
         public ApiResult<UserSigViewModel> GetUserSig()
         {
             var input = new object();
-            return HttpUtils.PostWebRequest<ApiResult<UserSigViewModel>, object>(AppUrls.Login.ImLoginUrl, input);
+            var result = HttpUtils.PostWebRequest<ApiResult<UserSigViewModel>, object>(AppUrls.Login.ImLoginUrl, input);
+            if (result != null && result.Flag)
+            {
+                DbService.GetInstance().SaveUserSig(result.Data);
+            }
+            return result;
         }
 
         public ApiResult<ClientUpdateViewModel> GetAppClientUpdateViewModel(ClientUpdateInput model)

@@ -12,9 +12,9 @@ namespace Galvivel.Service
     public class WxLoginService
     {
         //微信扫码登录url
-        string wechat_qrcode_url = "https://open.weixin.qq.com/connect/qrconnect?appid=YOUR_WECHAT_APP_ID&scope=snsapi_login&redirect_uri=https%3A%2F%2Fportal.example%2F%23%2FwxRootBoot&response_type=code&scope=snsapi_login&state=200#wechat_redirect";
+        string wechat_qrcode_url = Common.GlobalVariable.GetConfigs().WechatQrCodeUrl ?? "https://open.weixin.qq.com/connect/qrconnect?appid=YOUR_WECHAT_APP_ID&scope=snsapi_login&redirect_uri=https%3A%2F%2Fportal.example%2F%23%2FwxRootBoot&response_type=code&scope=snsapi_login&state=200#wechat_redirect";
         //微信查询是否扫码登录url={0}:待请求查询的uuid,{1}:当前Unix时间戳
-        string wechat_login_check_url = "https://lp.open.weixin.qq.com/connect/l/qrconnect?uuid={0}&_={1}230";
+        string wechat_login_check_url = Common.GlobalVariable.GetConfigs().WechatLoginCheckUrl ?? "https://lp.open.weixin.qq.com/connect/l/qrconnect?uuid={0}&_={1}230";
 
         /// <summary>
         /// 获取微信二维码数据
