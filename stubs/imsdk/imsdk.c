@@ -74,6 +74,15 @@ static void answer(void *cb, int32_t code, const char *json, const void *user_da
         ((CommCallback)cb)(code, "", json ? json : "", user_data);
 }
 
+/* Answers 0 to a call that the stand-in only accepts; it needs a logged-in user. */
+static int accept_call(void *cb, const void *user_data)
+{
+    int code = check(1);
+    if (code == OK)
+        answer(cb, OK, "", user_data);
+    return code;
+}
+
 static void notify(Listener *l, const char *json)
 {
     if (l->cb)
@@ -365,14 +374,7 @@ int TIMMsgGetMsgList(const char *conv_id, int conv_type, const char *json_get_ms
 
 int TIMMsgReportReaded(const char *conv_id, int conv_type, const char *json_msg, void *cb, const void *user_data)
 {
-    (void)conv_id;
-    (void)conv_type;
-    (void)json_msg;
-    int code = check(1);
-    if (code != OK)
-        return code;
-    answer(cb, OK, "", user_data);
-    return OK;
+    return accept_call(cb, user_data);
 }
 
 /* Copies the local file that the param's URL names (a path, or file:// and a path) to path. */
@@ -487,22 +489,12 @@ int TIMFriendshipDeleteFriend(const char *json_delete_friend_param, void *cb, co
 
 int TIMFriendshipModifyFriendProfile(const char *json_modify_friend_info_param, void *cb, const void *user_data)
 {
-    (void)json_modify_friend_info_param;
-    int code = check(1);
-    if (code != OK)
-        return code;
-    answer(cb, OK, "", user_data);
-    return OK;
+    return accept_call(cb, user_data);
 }
 
 int TIMFriendshipHandleFriendAddRequest(const char *json_handle_friend_add_param, void *cb, const void *user_data)
 {
-    (void)json_handle_friend_add_param;
-    int code = check(1);
-    if (code != OK)
-        return code;
-    answer(cb, OK, "", user_data);
-    return OK;
+    return accept_call(cb, user_data);
 }
 
 int TIMFriendshipGetPendencyList(const char *json_get_pendency_list_param, void *cb, const void *user_data)
@@ -543,10 +535,5 @@ int TIMProfileGetUserProfileList(const char *json_get_user_profile_list_param, v
 
 int TIMProfileModifySelfUserProfile(const char *json_modify_self_user_profile_param, void *cb, const void *user_data)
 {
-    (void)json_modify_self_user_profile_param;
-    int code = check(1);
-    if (code != OK)
-        return code;
-    answer(cb, OK, "", user_data);
-    return OK;
+    return accept_call(cb, user_data);
 }
