@@ -43,6 +43,14 @@ static void buf_add(Buf *b, const char *s)
     b->len += n;
 }
 
+/* Adds {"key":"id"} to the JSON array being built in b, which starts with "[". */
+static void add_id_object(Buf *b, const char *key, const char *id)
+{
+    char item[2 * ID_LEN + 16];
+    snprintf(item, sizeof item, "%s{\"%s\":\"%s\"}", b->len > 1 ? "," : "", key, id);
+    buf_add(b, item);
+}
+
 static void buf_free(Buf *b)
 {
     free(b->text);
@@ -457,9 +465,7 @@ int TIMFriendshipGetFriendProfileList(void *cb, const void *user_data)
     buf_add(&json, "[");
     for (int i = 0; i < friend_count; i++)
     {
-        char item[ID_LEN + 48];
-        snprintf(item, sizeof item, "%s{\"friend_profile_identifier\":\"%s\"}", i ? "," : "", friends[i]);
-        buf_add(&json, item);
+        add_id_object(&json, "friend_profile_identifier", friends[i]);
     }
     buf_add(&json, "]");
     answer(cb, OK, json.text, user_data);
@@ -513,10 +519,7 @@ int TIMFriendshipGetPendencyList(const char *json_get_pendency_list_param, void 
 
 static void add_profile(const char *id, void *arg)
 {
-    Buf *json = arg;
-    char item[ID_LEN + 48];
-    snprintf(item, sizeof item, "%s{\"user_profile_identifier\":\"%s\"}", json->len > 1 ? "," : "", id);
-    buf_add(json, item);
+    add_id_object(arg, "user_profile_identifier", id);
 }
 
 int TIMProfileGetUserProfileList(const char *json_get_user_profile_list_param, void *cb, const void *user_data)
