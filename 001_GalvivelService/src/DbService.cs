@@ -57,7 +57,7 @@ namespace Galvivel.Service
                                        "  using_online_url integer," +
                                        "  current_version integer," +
                                        "  local_path TEXT," +
-                                       "  PRIMARY KEY (software_id, version_id));";
+                                       "  PRIMARY KEY (software_id));";
 
                 //用户信息表
                 string tblUserInfo = "CREATE TABLE IF NOT EXISTS userinfo("

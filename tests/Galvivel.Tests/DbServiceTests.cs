@@ -22,15 +22,15 @@ namespace Galvivel.Tests
         }
 
         [Fact]
-        public void KeepsEveryVersionOfASoftwareNewestFirst()
+        public void ASecondVersionOfASoftwareReplacesTheFirst()
         {
-            db.SaveVersion(new UserUpdateSettingViewModel { software_id = "docs", version = "1.0.0", version_id = "docs_1.0.0", force_update = true });
-            db.SaveVersion(new UserUpdateSettingViewModel { software_id = "docs", version = "1.1.0", version_id = "docs_1.1.0" });
+            db.SaveVersion(new UserUpdateSettingViewModel { software_id = "docs", version = "1.0.0", version_id = "docs_1.0.0" });
+            db.SaveVersion(new UserUpdateSettingViewModel { software_id = "docs", version = "1.1.0", version_id = "docs_1.1.0", force_update = true });
 
             var versions = db.QueryLocalVersionsBySoftwareId("docs");
 
-            Assert.Equal(new[] { "1.1.0", "1.0.0" }, versions.ConvertAll(v => v.version));
-            Assert.True(versions[1].force_update);
+            Assert.Equal(new[] { "1.1.0" }, versions.ConvertAll(v => v.version));
+            Assert.True(versions[0].force_update);
         }
 
         [Fact]

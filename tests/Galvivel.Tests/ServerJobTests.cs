@@ -141,12 +141,13 @@ namespace Galvivel.Tests
             StandInServer.AddApp("portal", "1.1.0", "index.html");
             Assert.True(login.DoConfigAfterLogin(PasswordLogin("alice", "secret")).Flag);
             Assert.Single(GlobalVariable.DownloadPlans.webApps);
-            for (int i = 0; i < 100 && DbService.GetInstance().QueryLocalVersionsBySoftwareId("portal").Count < 2; i++)
+            Assert.Equal("1.0.0", GlobalVariable.AppVersionResult.Data.webApps.Single(a => a.software_id == "portal").version);
+            for (int i = 0; i < 100 && DbService.GetInstance().QueryLocalVersionsBySoftwareId("portal").Single().version != "1.1.0"; i++)
             {
                 Thread.Sleep(100);
             }
 
-            Assert.Equal(new[] { "1.1.0", "1.0.0" }, DbService.GetInstance().QueryLocalVersionsBySoftwareId("portal").Select(v => v.version));
+            Assert.Equal(new[] { "1.1.0" }, DbService.GetInstance().QueryLocalVersionsBySoftwareId("portal").Select(v => v.version));
             Assert.Equal("portal 1.1.0", File.ReadAllText(Path.Combine(versions, "portal", "1.1.0", "index.html")));
         }
 
