@@ -162,8 +162,8 @@ namespace Galvivel.Service
             catch (Exception ex)
             {
                 logger.Error(ex.Message);
+                throw new Exception(ex.Message, ex);
             }
-            throw new Exception();
         }
         #endregion
 

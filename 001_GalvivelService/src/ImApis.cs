@@ -45,7 +45,10 @@ namespace Galvivel.Service
         [DllImport("imsdk.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int TIMConvGetConvList(IntPtr cb, IntPtr user_data);
 
+        /// <summary>
+        /// 版本字符串归SDK所有，调用方只读取，不释放
+        /// </summary>
         [DllImport("imsdk.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern string TIMGetSDKVersion();
+        public static extern IntPtr TIMGetSDKVersion();
     }
 }

@@ -507,6 +507,12 @@ namespace Galvivel.Service
             }
             #endregion 文件下载
 
+            //校验下载的包与服务端给出的哈希一致，不一致不解压
+            if (FileUtil.GetFileMd5(localZipPath) != m.file_hash_code)
+            {
+                return;
+            }
+
             //解压
             ZipUtil.UnZip(localZipPath, localPath, true);
 

@@ -226,10 +226,10 @@ int TIMSetConfig(const char *json_config, void *cb, const void *user_data)
     return OK;
 }
 
-/* The caller frees the returned copy. */
+/* The library keeps the string; the caller only reads it. */
 const char *TIMGetSDKVersion(void)
 {
-    return strdup(STANDIN_VERSION);
+    return STANDIN_VERSION;
 }
 
 /* Listeners */

@@ -201,7 +201,7 @@ namespace Galvivel.Tests
             Assert.Equal(0, ImApis.TIMMsgSendNewMsg("raw", TIMConvType.kTIMConv_C2C, json, IntPtr.Zero, IntPtr.Zero));
 
             Assert.Equal("[" + json + "]", Assert.Single(rawReceived));
-            Assert.Equal("1.0.0-standin", ImApis.TIMGetSDKVersion());
+            Assert.Equal("1.0.0-standin", Marshal.PtrToStringUTF8(ImApis.TIMGetSDKVersion()));
         }
     }
 }

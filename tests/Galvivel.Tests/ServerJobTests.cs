@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using Galvivel.Common;
 using Galvivel.Common.Models;
+using Galvivel.Common.Models.Librarys;
 using Galvivel.Common.Models.Login;
 using Galvivel.Common.Models.Update;
 using Galvivel.Service;
@@ -149,6 +150,14 @@ namespace Galvivel.Tests
 
             Assert.Equal(new[] { "1.1.0" }, DbService.GetInstance().QueryLocalVersionsBySoftwareId("portal").Select(v => v.version));
             Assert.Equal("portal 1.1.0", File.ReadAllText(Path.Combine(versions, "portal", "1.1.0", "index.html")));
+
+            // A download whose hash differs from the one the server gave is not installed.
+            var damaged = new UserUpdateSettingViewModel { software_id = "damaged", app_package_name = "damaged", version = "1.0.0",
+                zip_path = $"{StandInServer.BaseUrl}/download/portal/1.0.0.zip", file_hash_code = new string('0', 32) };
+            GlobalVariable.DownloadPlans = new UserWebAppUpdateSettingViewModel { webApps = { damaged } };
+            login.DownloadPlanApps();
+            Assert.False(File.Exists(Path.Combine(versions, "damaged", "1.0.0", "index.html")));
+            Assert.Empty(DbService.GetInstance().QueryLocalVersionsBySoftwareId("damaged"));
         }
 
         [Fact]
