@@ -8,13 +8,13 @@ namespace TImSdk
     public class MsgLocator
     {
         /// <summary>
-        /// Conversation id and type are bool here, unlike the string and enum used in Message.
+        /// Conversation id and type, the string and enum used in Message.
         /// </summary>
         [JsonProperty("message_locator_conv_id")]
-        public bool Message_Locator_Conv_Id { get; set; }
+        public string Message_Locator_Conv_Id { get; set; }
 
         [JsonProperty("message_locator_conv_type")]
-        public bool Message_Locator_Conv_Type { get; set; }
+        public TIMConvType Message_Locator_Conv_Type { get; set; }
 
         [JsonProperty("message_locator_is_revoked")]
         public bool Message_Locator_Is_Revoked { get; set; }

@@ -98,7 +98,11 @@ namespace TImSdk
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         public delegate void OnTIMFriendshipAddFriendCallBackDelegate(uint code, string desc, IntPtr json_params, IntPtr user_data);
 
-        public static TIMCommCallbackDelegate tIMCommCallbackDelegate;
+        public static TIMCommCallbackDelegate onIMConvCreateCallBackDelegate;
+        public static TIMCommCallbackDelegate tIMConvDeleteCallbackDelegate;
+        public static TIMCommCallbackDelegate tIMSetConfigCallbackDelegate;
+        public static TIMCommCallbackDelegate handleFriendAddRequestCallBackDelegate;
+        public static TIMCommCallbackDelegate onTIMFriendshipDeleteFriendCallBackDelegate;
         public static OnTIMLoginCallbackDelegate onTIMLoginCallbackDelegate;
         public static TIMRecvNewMsgCallbackDelegate tIMRecvNewMsgCallbackDelegate;
         public static TIMRemoveRecvNewMsgCallbackDelegate tIMRemoveRecvNewMsgCallbackDelegate;
@@ -165,7 +169,7 @@ namespace TImSdk
         public static extern int TIMMsgReportReaded(string conv_id, TIMConvType conv_type, string json_msg_param, OnTIMSendTIMMsgReportReadedDelegate cb, IntPtr user_data);
 
         [DllImport(DllName, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int TIMMsgDownloadElemToPath(byte[] json_download_elem_param, byte[] path, OnTIMMsgDownloadElemToPathCallbackDelegate cb, byte[] user_data);
+        public static extern int TIMMsgDownloadElemToPath(byte[] json_download_elem_param, byte[] path, OnTIMMsgDownloadElemToPathCallbackDelegate cb, IntPtr user_data);
 
         [DllImport(DllName, CallingConvention = CallingConvention.Cdecl)]
         public static extern int TIMFriendshipGetFriendProfileList(OnTIMFriendshipGetFriendProfileListCallBackDelegate cb, IntPtr user_data);

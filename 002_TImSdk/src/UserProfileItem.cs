@@ -17,11 +17,7 @@ namespace TImSdk
         [JsonProperty("user_profile_item_face_url")]
         public string User_Profile_Item_Face_Url { get; set; }
 
-        /// <summary>
-        /// Key is in mixed case, unlike every other key; Json.NET matches property names
-        /// case-insensitively on read, but writes this exact key.
-        /// </summary>
-        [JsonProperty("User_Profile_Item_Self_Signature")]
+        [JsonProperty("user_profile_item_self_signature")]
         public string user_profile_item_self_signature { get; set; }
 
         [JsonProperty("user_profile_item_add_permission")]

@@ -28,6 +28,17 @@ namespace Galvivel.Tests
         }
 
         [Fact]
+        public void LocatorsAndProfileItemsUseTheSdkJsonForm()
+        {
+            var locator = JsonConvert.DeserializeObject<MsgLocator>("{\"message_locator_conv_id\":\"alice\",\"message_locator_conv_type\":2}");
+            Assert.Equal("alice", locator.Message_Locator_Conv_Id);
+            Assert.Equal(TIMConvType.kTIMConv_Group, locator.Message_Locator_Conv_Type);
+
+            string item = JsonConvert.SerializeObject(new UserProfileItem { user_profile_item_self_signature = "hi" });
+            Assert.Contains("\"user_profile_item_self_signature\":\"hi\"", item);
+        }
+
+        [Fact]
         public void EnumDescriptionOfKnownAndUnknownCodes()
         {
             Assert.Equal("用户未登录", (-2).GetEnumDescription<TIMResult>());

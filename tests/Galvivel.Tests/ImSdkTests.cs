@@ -72,6 +72,17 @@ namespace Galvivel.Tests
             Assert.Equal(0, result.Code);
             Assert.Equal("成功", result.Message);
             Assert.Equal("1.0.0-standin", sdk.GetTIMGetSDKVersion());
+
+            // A config file set later is the one the next init applies.
+            string config = Path.GetTempFileName();
+            File.WriteAllText(config, "{\"tIMSetConfig\":{\"kTIMSetConfigUserDefineData\":\"from-file\"}}");
+            var console = new StringWriter();
+            TextWriter standard = Console.Out;
+            Console.SetOut(console);
+            sdk.SetConfigJsonPath(config);
+            sdk.InitTImSdk(1400000000);
+            Console.SetOut(standard);
+            Assert.Contains("\"kTIMSetConfigUserDefineData\":\"from-file\"", console.ToString());
         }
 
         [Fact]
@@ -129,6 +140,8 @@ namespace Galvivel.Tests
             Assert.Equal(0, sdk.TIMMsgGetMsgList("me", TIMConvType.kTIMConv_C2C, new MsgGetMsgListParam { Msg_Getmsglist_Param_Count = 20 }).Code);
             Assert.Equal(new[] { typeof(TextElem), typeof(SoundElem), typeof(ImageElem), typeof(VideoElem) },
                 rec.History.Select(m => m.Message_Elem_Array[0].GetType()));
+            SoundElem sound = (SoundElem)rec.History[1].Message_Elem_Array[0];
+            Assert.Equal((10, 3), (sound.Sound_Elem_File_Size, sound.Sound_Elem_File_Time));
             Assert.Equal("a.png", ((ImageElem)rec.History[2].Message_Elem_Array[0]).Image_Elem_Orig_Path);
             Assert.Equal("v.mp4", ((VideoElem)rec.History[3].Message_Elem_Array[0]).Video_Elem_Video_Path);
             sdk.TIMMsgReportReaded("me", TIMConvType.kTIMConv_C2C, null);

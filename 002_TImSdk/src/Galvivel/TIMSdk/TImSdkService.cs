@@ -51,6 +51,7 @@ namespace Galvivel.TIMSdk
         public void SetConfigJsonPath(string path)
         {
             configJsonPath = path;
+            this.configSetting = Tools.GetConfigSetting<ConfigSetting>(this.configJsonPath);
         }
         private static object lockobj = new object();
         private static TImSdkService mInstance;
@@ -79,8 +80,8 @@ namespace Galvivel.TIMSdk
 
         public TImSdkService()
         {
-            // The configuration is read once, from the path held at construction time. A later
-            // SetConfigJsonPath only changes the field and does not reload configSetting.
+            // The configuration is read from the path held at construction time; a later
+            // SetConfigJsonPath reads it again from the new path.
             this.configSetting = Tools.GetConfigSetting<ConfigSetting>(this.configJsonPath);
         }
 
@@ -201,10 +202,10 @@ namespace Galvivel.TIMSdk
         /// </summary>
         public int IMConvCreate(string conv_id, TIMConvType conv_type)
         {
-            // The delegate is stored in the static field before the native call, so it stays
-            // reachable while the library may still call it back.
-            NativeTIm.tIMCommCallbackDelegate = new NativeTIm.TIMCommCallbackDelegate(OnIMConvCreateCallBack);
-            int code = NativeTIm.TIMConvCreate(conv_id, conv_type, NativeTIm.tIMCommCallbackDelegate, IntPtr.Zero);
+            // The delegate is made once and kept in a static field of its own, so it stays
+            // reachable while the library may still call it back, whatever is called meanwhile.
+            NativeTIm.onIMConvCreateCallBackDelegate ??= new NativeTIm.TIMCommCallbackDelegate(OnIMConvCreateCallBack);
+            int code = NativeTIm.TIMConvCreate(conv_id, conv_type, NativeTIm.onIMConvCreateCallBackDelegate, IntPtr.Zero);
             return code;
         }
 
@@ -305,10 +306,10 @@ namespace Galvivel.TIMSdk
 
         public DoTIMResult TIMConvDelete(string convId, TIMConvType tIMConvType)
         {
-            // The delegate is stored in the shared static field before the call, for the same
+            // The delegate is made once and kept in a static field of its own, for the same
             // reachability reason as in IMConvCreate.
-            NativeTIm.tIMCommCallbackDelegate = new NativeTIm.TIMCommCallbackDelegate(TIMConvDeleteCallbackDelegate);
-            int code = NativeTIm.TIMConvDelete(convId, tIMConvType, NativeTIm.tIMCommCallbackDelegate, IntPtr.Zero);
+            NativeTIm.tIMConvDeleteCallbackDelegate ??= new NativeTIm.TIMCommCallbackDelegate(TIMConvDeleteCallbackDelegate);
+            int code = NativeTIm.TIMConvDelete(convId, tIMConvType, NativeTIm.tIMConvDeleteCallbackDelegate, IntPtr.Zero);
             return GetTIMResult<TIMResult>(code);
         }
 
@@ -325,10 +326,10 @@ namespace Galvivel.TIMSdk
         public DoTIMResult SetTImConfig()
         {
             string tIMSetConfig = Newtonsoft.Json.JsonConvert.SerializeObject(this.configSetting.tIMSetConfig);
-            // The delegate is kept in the static field while TIMSetConfig may call back. The
-            // call's own return code is what decides whether InitTImSdk goes on.
-            NativeTIm.tIMCommCallbackDelegate = new NativeTIm.TIMCommCallbackDelegate(TIMSetConfigCallbackEvent);
-            int code = NativeTIm.TIMSetConfig(tIMSetConfig, NativeTIm.tIMCommCallbackDelegate, IntPtr.Zero);
+            // The delegate is made once and kept in a static field of its own while TIMSetConfig
+            // may call back. The call's own return code is what decides whether InitTImSdk goes on.
+            NativeTIm.tIMSetConfigCallbackDelegate ??= new NativeTIm.TIMCommCallbackDelegate(TIMSetConfigCallbackEvent);
+            int code = NativeTIm.TIMSetConfig(tIMSetConfig, NativeTIm.tIMSetConfigCallbackDelegate, IntPtr.Zero);
             return GetTIMResult<TIMResult>(code);
         }
         private  void TIMSetConfigCallbackEvent(UInt32 code, string desc, string json_params, IntPtr user_data)
@@ -477,7 +478,9 @@ namespace Galvivel.TIMSdk
             SoundElem soundElem = new SoundElem();
             soundElem.Elem_Type = TIMElemType.kTIMElem_Sound; //语音消息
             soundElem.Sound_Elem_File_Path = soundPath;
-            return TIMMsgSendNewMsg(convId, tIMConvType, soundElem, 0);
+            soundElem.Sound_Elem_File_Size = (int)size;
+            soundElem.Sound_Elem_File_Time = fileTime;
+            return TIMMsgSendNewMsg(convId, tIMConvType, soundElem, mode);
         }
         /// <summary>
         /// 发送图片消息
@@ -494,7 +497,7 @@ namespace Galvivel.TIMSdk
             imageElem.Image_Elem_Orig_Path = imagePath;
             imageElem.Image_Elem_Level = TIMImageLevel.kTIMImageLevel_Compression;
             imageElem.Image_Elem_Format = 1;
-            return TIMMsgSendNewMsg(convId, tIMConvType, imageElem, 0);
+            return TIMMsgSendNewMsg(convId, tIMConvType, imageElem, mode);
         }
         /// <summary>
         /// 发送视屏消息
@@ -530,7 +533,7 @@ namespace Galvivel.TIMSdk
             //(视频截图文件路径)视频截图文件路径
             video.Video_Elem_Image_Path = imagePath;
 
-            return TIMMsgSendNewMsg(convId, tIMConvType, video, 0);
+            return TIMMsgSendNewMsg(convId, tIMConvType, video, mode);
         }
 
 
@@ -597,14 +600,22 @@ namespace Galvivel.TIMSdk
         private void OnTIMFriendshipGetFriendProfileListCallBack(uint code, string desc, IntPtr jsonParams, IntPtr user_data)
         {
             // The friend list is forwarded only on code 0 and when deserialization gives a
-            // non-null list. No try block surrounds this parse.
+            // non-null list. Parse and handler errors are logged, so they do not return into the
+            // native caller.
             if (code == 0)
             {
-                string jsonParamsJsonStr = MarshalNativeToManaged(jsonParams);
-                List<FriendProfile> friendProfileList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<FriendProfile>>(jsonParamsJsonStr);
-                if (friendProfileList != null)
+                try
                 {
-                    tIMRelationShipCallabck?.OnTIMFriendshipGetFriendProfileList(friendProfileList);
+                    string jsonParamsJsonStr = MarshalNativeToManaged(jsonParams);
+                    List<FriendProfile> friendProfileList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<FriendProfile>>(jsonParamsJsonStr);
+                    if (friendProfileList != null)
+                    {
+                        tIMRelationShipCallabck?.OnTIMFriendshipGetFriendProfileList(friendProfileList);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("OnTIMFriendshipGetFriendProfileListCallBack:" + ex.Message);
                 }
             }
  
@@ -659,14 +670,21 @@ namespace Galvivel.TIMSdk
         private void OnTIMFriendshipGetPendencyListCallBack(uint code, string desc, IntPtr jsonParams, IntPtr user_data)
         {
             // The pendency page is forwarded only on code 0 and when it parses to a non-null
-            // object.
+            // object. Parse and handler errors are logged, as for the friend list.
             if (code == 0)
             {
-                string jsonStr = MarshalNativeToManaged(jsonParams);
-                PendencyPage friendpendencyPage = Newtonsoft.Json.JsonConvert.DeserializeObject<PendencyPage>(jsonStr);
-                if (friendpendencyPage != null)
+                try
                 {
-                    tIMRelationShipCallabck?.OnTIMFriendshipGetPendencyList(friendpendencyPage);
+                    string jsonStr = MarshalNativeToManaged(jsonParams);
+                    PendencyPage friendpendencyPage = Newtonsoft.Json.JsonConvert.DeserializeObject<PendencyPage>(jsonStr);
+                    if (friendpendencyPage != null)
+                    {
+                        tIMRelationShipCallabck?.OnTIMFriendshipGetPendencyList(friendpendencyPage);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("OnTIMFriendshipGetPendencyListCallBack:" + ex.Message);
                 }
             }
         }
@@ -694,10 +712,10 @@ namespace Galvivel.TIMSdk
         public DoTIMResult TIMFriendshipHandleFriendAddRequest(FriendRespone friendRespone)
         {
             string jsonParams = friendRespone.ToJsonString();
-            // The delegate is kept in the static field for the duration of the native call and its
-            // callback.
-            NativeTIm.tIMCommCallbackDelegate = new NativeTIm.TIMCommCallbackDelegate(HandleFriendAddRequestCallBack);
-            int code = NativeTIm.TIMFriendshipHandleFriendAddRequest(jsonParams.ToUTF8Bytes(), NativeTIm.tIMCommCallbackDelegate, IntPtr.Zero);
+            // The delegate is made once and kept in a static field of its own, so it outlives the
+            // native call and its callback.
+            NativeTIm.handleFriendAddRequestCallBackDelegate ??= new NativeTIm.TIMCommCallbackDelegate(HandleFriendAddRequestCallBack);
+            int code = NativeTIm.TIMFriendshipHandleFriendAddRequest(jsonParams.ToUTF8Bytes(), NativeTIm.handleFriendAddRequestCallBackDelegate, IntPtr.Zero);
             return GetTIMResult<TIMResult>(code);
         }
 
@@ -714,10 +732,10 @@ namespace Galvivel.TIMSdk
         public DoTIMResult TIMFriendshipDeleteFriend(FriendshipDeleteFriendParam friendshipDeleteFriendParam)
         {
             string jsonParams = friendshipDeleteFriendParam.ToJsonString();
-            // The delegate is kept in the static field for the duration of the native call and its
-            // callback.
-            NativeTIm.tIMCommCallbackDelegate = new NativeTIm.TIMCommCallbackDelegate(OnTIMFriendshipDeleteFriendCallBack);
-            int code = NativeTIm.TIMFriendshipDeleteFriend(jsonParams.ToUTF8Bytes(), NativeTIm.tIMCommCallbackDelegate, IntPtr.Zero);
+            // The delegate is made once and kept in a static field of its own, so it outlives the
+            // native call and its callback.
+            NativeTIm.onTIMFriendshipDeleteFriendCallBackDelegate ??= new NativeTIm.TIMCommCallbackDelegate(OnTIMFriendshipDeleteFriendCallBack);
+            int code = NativeTIm.TIMFriendshipDeleteFriend(jsonParams.ToUTF8Bytes(), NativeTIm.onTIMFriendshipDeleteFriendCallBackDelegate, IntPtr.Zero);
             return GetTIMResult<TIMResult>(code);
         }
 
@@ -755,8 +773,15 @@ namespace Galvivel.TIMSdk
             if (code == 0)
             {
                 Console.WriteLine("OnTIMProfileGetUserProfileListCallBack:" + jsonParamsJsonStr);
-                List<UserProfile> userProfiles = jsonParamsJsonStr.StringToObject<List<UserProfile>>();
-                this.tIMProfileCallback?.GetUserProfileList(userProfiles, user_data);
+                try
+                {
+                    List<UserProfile> userProfiles = jsonParamsJsonStr.StringToObject<List<UserProfile>>();
+                    this.tIMProfileCallback?.GetUserProfileList(userProfiles, user_data);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("OnTIMProfileGetUserProfileListCallBack:" + ex.Message);
+                }
             }
         }
         public DoTIMResult TIMProfileModifySelfUserProfile(Dictionary<string, object> modifyInfo)
@@ -794,8 +819,15 @@ namespace Galvivel.TIMSdk
 
             // Packs the message id, the download type and the conversation id into the native user
             // data as "id|type|convId". For example, id 123, type 5 and conv "c1" give "123|5|c1".
-            // The callback splits this text on '|', so convId must not contain '|'.
-            int code = NativeTIm.TIMMsgDownloadElemToPath(downloadElemParam.ToJsonString().ToUTF8Bytes(), savePath.ToUTF8Bytes(), NativeTIm.onTIMMsgDownloadElemToPathCallbackDelegate, $"{messgaeUniqueId}|{downloadElemParam.Msg_Download_Elem_Param_Type}|{convId}".ToUTF8Bytes());
+            // The callback splits this text on '|', so convId must not contain '|'. The text is
+            // copied to native memory, which the callback frees when the download ends, or this
+            // method frees when the call fails and no callback follows.
+            IntPtr userData = Marshal.StringToCoTaskMemUTF8($"{messgaeUniqueId}|{downloadElemParam.Msg_Download_Elem_Param_Type}|{convId}");
+            int code = NativeTIm.TIMMsgDownloadElemToPath(downloadElemParam.ToJsonString().ToUTF8Bytes(), savePath.ToUTF8Bytes(), NativeTIm.onTIMMsgDownloadElemToPathCallbackDelegate, userData);
+            if (code != 0)
+            {
+                Marshal.FreeCoTaskMem(userData);
+            }
             return GetTIMResult<TIMResult>(code);
         }
 
@@ -804,26 +836,40 @@ namespace Galvivel.TIMSdk
             string jsonParamsJsonStr = MarshalNativeToManaged(jsonParams);
             if (code == 0 && jsonParamsJsonStr != "")
             {
-                // This parses the progress object; the same callback fires for progress and for
-                // completion.
-                MsgDownloadElemResult msgGetMsgResult = jsonParamsJsonStr.StringToObject<MsgDownloadElemResult>();
-                // A download counts as complete only when the current size equals the total size.
-                // Progress calls with a smaller current size only reach the log below.
-                if (msgGetMsgResult.Msg_Download_Elem_Result_Current_Size == msgGetMsgResult.Msg_Download_Elem_Result_Total_Size)
+                // Parse and handler errors are logged, so they do not return into the native caller.
+                try
                 {
-                    // Index 0 is the message id, 1 the download type and 2 the conversation id, in
-                    // the order built in TIMMsgDownloadElemToPath.
-                    string[] userIdDatas = MarshalNativeToManaged(userData).Split('|');
-                    // Enum.Parse accepts the numeric text written there, so "5" parses to the
-                    // member whose value is 5. long.Parse throws on anything other than an
-                    // integer.
-                    this.timDownLoadCallBack?.DownloadComplate(long.Parse(userIdDatas[0]), (TIMDownloadType)Enum.Parse(typeof(TIMDownloadType), userIdDatas[1]), userIdDatas[2]);
+                    // This parses the progress object; the same callback fires for progress and for
+                    // completion.
+                    MsgDownloadElemResult msgGetMsgResult = jsonParamsJsonStr.StringToObject<MsgDownloadElemResult>();
+                    // A download counts as complete only when the current size equals the total size.
+                    // Progress calls with a smaller current size only reach the log below.
+                    if (msgGetMsgResult.Msg_Download_Elem_Result_Current_Size == msgGetMsgResult.Msg_Download_Elem_Result_Total_Size)
+                    {
+                        // Index 0 is the message id, 1 the download type and 2 the conversation id, in
+                        // the order built in TIMMsgDownloadElemToPath.
+                        string[] userIdDatas = MarshalNativeToManaged(userData).Split('|');
+                        Marshal.FreeCoTaskMem(userData);
+                        // Enum.Parse accepts the numeric text written there, so "5" parses to the
+                        // member whose value is 5. long.Parse throws on anything other than an
+                        // integer.
+                        this.timDownLoadCallBack?.DownloadComplate(long.Parse(userIdDatas[0]), (TIMDownloadType)Enum.Parse(typeof(TIMDownloadType), userIdDatas[1]), userIdDatas[2]);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("OnTIMMsgDownloadElemToPathCallback:" + ex.Message);
                 }
 
                 Console.WriteLine("OnTIMMsgDownloadElemToPathCallback:" +
                     "code:" + code + ";" +
                     "desc:" + desc + ";" +
                     "json_params=" + jsonParamsJsonStr);
+            }
+            else if (code != 0)
+            {
+                // A failed download ends here; its user data is freed.
+                Marshal.FreeCoTaskMem(userData);
             }
         }
 
