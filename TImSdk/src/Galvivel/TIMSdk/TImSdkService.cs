@@ -134,9 +134,7 @@ namespace Galvivel.TIMSdk
 
         public string GetTIMGetSDKVersion()
         {
-            IntPtr ip = NativeTIm.TIMGetSDKVersion();
-            string version = PtrToString(ip);
-            return version;
+            return PtrToString(NativeTIm.TIMGetSDKVersion());
         }
         #endregion
 
@@ -151,8 +149,7 @@ namespace Galvivel.TIMSdk
         {
             // The message is the description that T gives for this code. Callers treat code 0 as
             // success, as InitTImSdk does.
-            DoTIMResult doTIMResult = new DoTIMResult(code, code.GetEnumDescription<T>());
-            return doTIMResult;
+            return new DoTIMResult(code, code.GetEnumDescription<T>());
         }
         /// <summary>
         /// 获取通用返回值
@@ -161,8 +158,7 @@ namespace Galvivel.TIMSdk
         /// <returns></returns>
         public static DoTIMResult GetTIMResult(int code,string message)
         {
-            DoTIMResult doTIMResult = new DoTIMResult(code, message);
-            return doTIMResult;
+            return new DoTIMResult(code, message);
         }
 
         #endregion
@@ -191,10 +187,6 @@ namespace Galvivel.TIMSdk
 
 
 
-        #region 下载文件回调
-        #endregion
-
-        #region 会话回调、会话方法
         #region 会话回调、会话方法
 
         /// <summary>
@@ -317,7 +309,6 @@ namespace Galvivel.TIMSdk
         {
 
         }
-        #endregion
         #endregion
         #region 初始化TIMConfig
         /// <summary>
@@ -546,7 +537,6 @@ namespace Galvivel.TIMSdk
             // mode is passed in the user-data slot and comes back as the mode parameter of
             // OnTIMMsgSendNewMsgCallBack.
             int code = NativeTIm.TIMMsgSendNewMsg(convId, tIMConvType, message.ToJsonString().ToUTF8Bytes(), NativeTIm.onTIMMsgSendNewMsgCallBackDelegate, mode);
-            message = null;
             return GetTIMResult<TIMResult>(code);
         }
 
@@ -569,7 +559,6 @@ namespace Galvivel.TIMSdk
                         List<Message> messageList = new List<Message>();
                         messageList.Add(message);
                         tIMsgCallback?.OnTIMRecvNewMsg(messageList);
-                        messageList = null;
                     }
                 }
                 catch (Exception ex)
@@ -900,7 +889,7 @@ namespace Galvivel.TIMSdk
             NativeTIm.tIMKickedOfflineCallbackDelegate = new NativeTIm.TIMKickedOfflineCallbackDelegate(OnTIMKickedOfflineCallbackEvent);
             NativeTIm.tIMUserSigExpiredCallbackDelegate = new NativeTIm.TIMUserSigExpiredCallbackDelegate(OnTIMUserSigExpiredCallbackEvent);
             NativeTIm.tIMOnAddFriendCallbackDelegate = new NativeTIm.TIMOnAddFriendCallbackDelegate(OnTIMOnAddFriendCallbackEvent);
-            NativeTIm.tIMOnDeleteFriendCallbackDelegate = new NativeTIm.TIMOnDeleteFriendCallbackDelegate(OnOnDeleteFriendCallbackEvent);
+            NativeTIm.tIMOnDeleteFriendCallbackDelegate = new NativeTIm.TIMOnDeleteFriendCallbackDelegate(OnTIMOnDeleteFriendCallbackEvent);
             NativeTIm.tIMUpdateFriendProfileCallbackDelegate = new NativeTIm.TIMUpdateFriendProfileCallbackDelegate(OnTIMUpdateFriendProfileCallbackEvent);
             NativeTIm.tIMFriendAddRequestCallbackDelegate = new NativeTIm.TIMFriendAddRequestCallbackDelegate(OnIMFriendAddRequestCallbackEvent);
             NativeTIm.tIMLogCallbackDelegate = new NativeTIm.TIMLogCallbackDelegate(OnIMLogCallbackCallbackEvent);
@@ -983,7 +972,7 @@ namespace Galvivel.TIMSdk
             Console.WriteLine("OnTIMOnAddFriendCallbackEvent:" + jsonStr);
         }
 
-        private void OnOnDeleteFriendCallbackEvent(IntPtr jsonIdentifierArray, IntPtr user_data)
+        private void OnTIMOnDeleteFriendCallbackEvent(IntPtr jsonIdentifierArray, IntPtr user_data)
         {
             string jsonStr = MarshalNativeToManaged(jsonIdentifierArray);
             Console.WriteLine("OnTIMOnAddFriendCallbackEvent:" + jsonStr);
@@ -1057,36 +1046,36 @@ namespace Galvivel.TIMSdk
         public unsafe static void Copy(byte[] source, int sourceOffset, byte[] target, int targetOffset, int count)
         {
             // Null arrays are rejected before any pointer is taken.
-            if ((source == null) || (target == null))
+            if (source == null || target == null)
             {
                 throw new ArgumentException();
             }
             // Negative offsets or a negative count are rejected.
-            if ((sourceOffset < 0) || (targetOffset < 0) || (count < 0))
+            if (sourceOffset < 0 || targetOffset < 0 || count < 0)
             {
                 throw new ArgumentException();
             }
             // This keeps both ranges inside their arrays. An offset past the end makes the
             // difference negative, so any count of 0 or more fails. For example, Length 4 with
             // offset 6 gives -2, which is less than 0.
-            if (((source.Length - sourceOffset) < count) || ((target.Length - targetOffset) < count))
+            if (source.Length - sourceOffset < count || target.Length - targetOffset < count)
             {
                 throw new ArgumentException();
             }
             // fixed pins both arrays so the GC cannot move them while raw pointers are in use.
             // With count 0 the loop never dereferences the pointers, so an empty array is not
             // read.
-            fixed (byte* numRef = source)
+            fixed (byte* sourceStart = source)
             {
-                fixed (byte* numRef2 = target)
+                fixed (byte* targetStart = target)
                 {
-                    byte* numPtr = numRef + sourceOffset;
-                    byte* numPtr2 = numRef2 + targetOffset;
+                    byte* sourcePtr = sourceStart + sourceOffset;
+                    byte* targetPtr = targetStart + targetOffset;
                     for (int i = 0; i < count; i++)
                     {
-                        numPtr2[0] = numPtr[0];
-                        numPtr2++;
-                        numPtr++;
+                        targetPtr[0] = sourcePtr[0];
+                        targetPtr++;
+                        sourcePtr++;
                     }
                 }
             }
@@ -1130,7 +1119,6 @@ namespace Galvivel.TIMSdk
         public int GetNativeDataSize(IntPtr ptr)
         {
             int i = 0;
-            i = 0;
             // ReadByte returns an unsigned byte, so "> 0" here means "not the terminator".
             while (Marshal.ReadByte(ptr, i) > 0)
             {
