@@ -40,7 +40,7 @@ namespace Galvivel.Service
         public static extern void TIMAddRecvNewMsgCallback(IntPtr cb, IntPtr user_data);
 
         [DllImport("imsdk.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int TIMMsgSendNewMsg(string conv_id, TIMConvType TIMConvType, string json_msg_param, IntPtr cb, IntPtr user_data);
+        public static extern int TIMMsgSendNewMsg(string conv_id, TIMConvType conv_type, string json_msg_param, IntPtr cb, IntPtr user_data);
 
         [DllImport("imsdk.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int TIMConvGetConvList(IntPtr cb, IntPtr user_data);

@@ -181,7 +181,7 @@ namespace Galvivel.Service
         private ApiResult GetToolbar()
         {
             var flag = true;
-            var input = new Common.Models.Login.Request.ToolbarInput(_clientId);
+            var input = new ToolbarInput(_clientId);
             var result =
                 HttpUtils.PostWebRequest<ApiResult<AppDomainToolbarViewModel>, ToolbarInput>(
                     AppUrls.Login.GetToolbarMenus, input);
@@ -246,15 +246,15 @@ namespace Galvivel.Service
             var node = doc.DocumentNode.SelectSingleNode("//body//div//div//div//div[@class='waiting panelContent']//div[@class='wrp_code']//img");
             if (node != null)
             {
-                var imgUrl = node.Attributes["src"].Value.ToString();
+                var imgUrl = node.Attributes["src"].Value;
                 var ids = imgUrl.Split('/');
                 if (ids.Length > 0)
                 {
-                    var sesionId = ids[ids.Length - 1];
+                    var sessionId = ids[ids.Length - 1];
                     result = new QrCodeViewModel()
                     {
                         url = "https://open.weixin.qq.com" + imgUrl,
-                        sessionId = sesionId
+                        sessionId = sessionId
                     };
                 }
             }
@@ -289,19 +289,19 @@ namespace Galvivel.Service
             var node = doc.DocumentNode.SelectSingleNode("//body//div//div//div//div[@class='main impowerBox']//div//div[@class='waiting panelContent']//div[@class='wrp_code']//img");
             if (node != null)
             {
-                var imgUrl = node.Attributes["src"].Value.ToString();
+                var imgUrl = node.Attributes["src"].Value;
                 if (imgUrl.StartsWith("//")) {
                     imgUrl = "https:"+imgUrl;
                 }
-                string sesionId = "";
+                string sessionId = "";
                 if (imgUrl.IndexOf("key=", StringComparison.CurrentCultureIgnoreCase) != -1)
                 {
-                    sesionId = imgUrl.Substring(imgUrl.IndexOf("key=", StringComparison.CurrentCultureIgnoreCase)+4);
+                    sessionId = imgUrl.Substring(imgUrl.IndexOf("key=", StringComparison.CurrentCultureIgnoreCase)+4);
                 }
                 result = new QrCodeViewModel()
                 {
                     url = imgUrl,
-                    sessionId = sesionId
+                    sessionId = sessionId
                 };
             }
             return result;
@@ -385,7 +385,7 @@ namespace Galvivel.Service
             var flag = true;
             var input = new UpdateSettingInput(_clientId)
             {
-                userVersions= new System.Collections.Generic.List<Common.Models.Login.Request.ToolbarVersionViewModel>()
+                userVersions= new List<ToolbarVersionViewModel>()
             };
             var result =
                 HttpUtils.PostWebRequest<ApiResult<UserWebAppUpdateSettingViewModel>, UpdateSettingInput>(

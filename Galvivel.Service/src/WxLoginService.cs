@@ -36,7 +36,7 @@ namespace Galvivel.Service
 
             if (htmlNode != null)
             {
-                string src = htmlNode.Attributes["src"].Value.ToString();
+                string src = htmlNode.Attributes["src"].Value;
                 string[] arr = src.Split('/');
 
                 if (arr.Length > 0)
@@ -71,11 +71,11 @@ namespace Galvivel.Service
             // Only a response starting with this exact prefix counts as a scan-and-confirm; any
             // other reply, including a scanned but unconfirmed state, yields Flag false with an
             // empty message, so callers keep polling.
-            if (res.ToString().StartsWith("window.wx_errcode=405;window.wx_code='"))
+            if (res.StartsWith("window.wx_errcode=405;window.wx_code='"))
             {
                 // Strips the prefix and every "';" occurrence, leaving the text between the quotes
                 // as the authorization code.
-                string code = res.ToString().Replace("window.wx_errcode=405;window.wx_code='", "").Replace("';", "");
+                string code = res.Replace("window.wx_errcode=405;window.wx_code='", "").Replace("';", "");
 
                 return new ApiResult<string>
                 {
